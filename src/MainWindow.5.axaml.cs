@@ -1,0 +1,8 @@
+using Avalonia.Controls;
+
+namespace FD2Configuration
+{
+    public partial class MainWindow : Window
+    {
+    }
+}
