@@ -123,7 +123,7 @@ public partial class MainWindow : Window
         panel.Children.Add(border);
     }
 
-    private static bool IsManualFallbackDetailField(string fieldName)
+    private bool IsManualFallbackDetailField(string fieldName)
         => fieldName is "ManualFallbackMagSoftKeyId"
             or "ManualFallbackMagSoftKeyText"
             or "ManualFallbackMagCancelSoftKeyId"
@@ -168,13 +168,13 @@ public partial class MainWindow : Window
         return Math.Clamp(longest * 7.5 + 52, 178, 360);
     }
 
-    private static WrapPanel CreateFieldsPanel() => new()
+    private WrapPanel CreateFieldsPanel() => new()
     {
         Orientation = Orientation.Horizontal,
         Background = Brush.Parse("#1B2638")
     };
 
-    private static Border CreateCard() => new()
+    private Border CreateCard() => new()
     {
         Background = Brush.Parse("#1B2638"),
         BorderBrush = Brush.Parse("#40506A"),
@@ -184,7 +184,7 @@ public partial class MainWindow : Window
         Margin = new Thickness(0, 0, 0, 8)
     };
 
-    private static Border CreateNestedCard() => new()
+    private Border CreateNestedCard() => new()
     {
         Background = Brush.Parse("#1B2638"),
         BorderBrush = Brush.Parse("#52627D"),

@@ -221,7 +221,7 @@ public partial class MainWindow : Window
         return Math.Clamp(parsed, minimum, maximum);
     }
 
-    private static IEnumerable<string> ComPortOptions()
+    private IEnumerable<string> ComPortOptions()
     {
         // This yields COM1 through COM25 inclusive.
         for (var port = 1; port <= 25; port++)
@@ -230,7 +230,7 @@ public partial class MainWindow : Window
         }
     }
 
-    private static IEnumerable<OptionItem> DispenserProtocolOptions()
+    private IEnumerable<OptionItem> DispenserProtocolOptions()
     {
         foreach (var key in ProtocolRegistry.DispenserKeys)
         {
@@ -242,14 +242,14 @@ public partial class MainWindow : Window
         }
     }
 
-    private static bool IsSerial(IDictionary<string, string> values)
+    private bool IsSerial(IDictionary<string, string> values)
     {
         // When CommType is missing or blank it counts as Ethernet here, whereas the price-sign
         // code defaults it to Serial.
         return Get(values, "CommType", "Ethernet").Equals("Serial", StringComparison.OrdinalIgnoreCase);
     }
 
-    private static void ClearDispenserProtocolFields(IDictionary<string, string> values)
+    private void ClearDispenserProtocolFields(IDictionary<string, string> values)
     {
         foreach (var key in DispenserProtocolFieldNames())
         {
@@ -285,7 +285,7 @@ public partial class MainWindow : Window
         return names;
     }
 
-    private static void ApplyDispenserCommDefaults(IDictionary<string, string> values, string commType)
+    private void ApplyDispenserCommDefaults(IDictionary<string, string> values, string commType)
     {
         if (commType.Equals("Serial", StringComparison.OrdinalIgnoreCase))
         {
@@ -322,7 +322,7 @@ public partial class MainWindow : Window
         values["Port"] = "9200";
     }
 
-    private static IEnumerable<OptionItem> PriceSignProtocolOptions()
+    private IEnumerable<OptionItem> PriceSignProtocolOptions()
     {
         yield return new OptionItem("Generic (supported)", "GENERIC");
         yield return new OptionItem("Novyc (supported)", "NOVYC");
@@ -336,7 +336,7 @@ public partial class MainWindow : Window
         yield return new OptionItem("Verifone Compatible (supported)", "VERIFONECOMPATIBLE");
     }
 
-    private static IEnumerable<string> PriceSignCommTypeOptions(string protocol)
+    private IEnumerable<string> PriceSignCommTypeOptions(string protocol)
     {
         yield return "Serial";
         if (PriceSignSupportsEthernet(protocol))
@@ -345,7 +345,7 @@ public partial class MainWindow : Window
         }
     }
 
-    private static void ApplyAtgCommDefaults(IDictionary<string, string> values, string commType)
+    private void ApplyAtgCommDefaults(IDictionary<string, string> values, string commType)
     {
         if (commType.Equals("Serial", StringComparison.OrdinalIgnoreCase))
         {
@@ -365,7 +365,7 @@ public partial class MainWindow : Window
         if (string.IsNullOrWhiteSpace(currentPort) || currentPort.StartsWith("COM", StringComparison.OrdinalIgnoreCase)) values["Port"] = "10004";
     }
 
-    private static void ApplyPriceSignProtocolDefaults(IDictionary<string, string> values, string protocol)
+    private void ApplyPriceSignProtocolDefaults(IDictionary<string, string> values, string protocol)
     {
         // CommType stays Ethernet only when the protocol supports it and it is already Ethernet. A
         // missing CommType, or any other combination, becomes Serial.
@@ -398,7 +398,7 @@ public partial class MainWindow : Window
         ApplyRequiredPriceSignSerialSettings(values, protocol);
     }
 
-    private static void ApplyPriceSignCommDefaults(IDictionary<string, string> values, string commType)
+    private void ApplyPriceSignCommDefaults(IDictionary<string, string> values, string commType)
     {
         if (commType.Equals("Serial", StringComparison.OrdinalIgnoreCase))
         {
@@ -561,7 +561,7 @@ public partial class MainWindow : Window
         return values.TryGetValue(key, out var value) && !string.IsNullOrWhiteSpace(value) ? value : fallback;
     }
 
-    private static bool IsTruthy(string value)
+    private bool IsTruthy(string value)
     {
         // "1" must match exactly, while "true" and "yes" ignore case. Anything else, including
         // padded text, is false.

@@ -1,6 +1,7 @@
 using System;
 using FDUtils;
 using Avalonia;
+using FD2Configuration.Core;
 
 namespace FD2Configuration;
 
@@ -16,7 +17,14 @@ class Program
         // Runs before the Avalonia app is built, so anything resolved against the working
         // directory during startup sees the directory it sets.
         Utils.SetWorkingDirectoryToProcessLocation();
-        
+
+        // Populate the protocol registry from the IProtocol implementations compiled
+        // into this assembly.
+        ProtocolRegistry.InitializeFromAssembly();
+        Paths.EnsureDataRoot();
+
+        // Both setup calls run before the Avalonia lifetime starts, so no window or view model
+        // can run before the registry and data root are prepared.
         BuildAvaloniaApp()
             .StartWithClassicDesktopLifetime(args);
     }
@@ -24,5 +32,6 @@ class Program
     public static AppBuilder BuildAvaloniaApp()
         => AppBuilder.Configure<App>()
             .UsePlatformDetect()
-            .WithInterFont();
+            .WithInterFont()
+            .LogToTrace();
 }
