@@ -366,7 +366,10 @@ public sealed class XmlConfigStore
                             var exact = readerXml.Element(field.Name);
                             if (exact is not null)
                             {
-                                row.Values[field.Name] = NormalizeBool(exact.Value);
+                                // Save writes a YES/NO option as 1/0, so the option that
+                                // normalises to the stored value is taken back.
+                                var value = NormalizeBool(exact.Value);
+                                row.Values[field.Name] = field.Options?.FirstOrDefault(o => NormalizeBool(o) == value) ?? value;
                             }
                         }
 

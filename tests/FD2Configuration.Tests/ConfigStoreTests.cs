@@ -25,6 +25,7 @@ public sealed class ConfigStoreTests : IDisposable
         document.DispenserChannels.Add(channel);
         var reader = XmlConfigStore.CreateReaderChannel(1, "CONEXXUS");
         reader.Readers.Add(XmlConfigStore.CreateReader("CONEXXUS", 1));
+        reader.Readers[0].Values["QUICKCHIP"] = "NO";
         document.ReaderChannels.Add(reader);
         var atg = XmlConfigStore.CreateAtg("INCON");
         atg.Tanks.Add(XmlConfigStore.CreateAtgTank(1));
@@ -40,7 +41,7 @@ public sealed class ConfigStoreTests : IDisposable
         Assert.Equal(File.ReadAllText(first), File.ReadAllText(second));
         Assert.Equal("COM1", loaded.DispenserChannels[0].Values["Port"]);
         Assert.Equal("Standard", loaded.DispenserChannels[0].Positions[0].Values["MODEL"]);
-        Assert.Equal("9700", loaded.ReaderChannels[0].Readers[0].Values["Port"]);
+        Assert.Equal("NO", loaded.ReaderChannels[0].Readers[0].Values["QUICKCHIP"]);
         Assert.Equal("INCON", loaded.Atgs[0].Values["Protocol"]);
         Assert.Equal("1200", loaded.PriceSigns[0].Values["Baud"]);
     }
