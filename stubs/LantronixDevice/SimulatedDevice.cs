@@ -31,7 +31,7 @@ public sealed class SimulatedDevice
         unicast = Bind(address);
     }
 
-    public IPAddress Address { get; private set; }
+    private IPAddress Address { get; set; }
 
     /// <summary>
     /// Answers until the token is cancelled.
