@@ -242,10 +242,10 @@ public partial class MainWindow : Window
             xmlStore.Save(file.Path.LocalPath, document);
             SetStatus("Configuration saved.");
         }
-        catch (InvalidOperationException ex)
+        catch (Exception ex)
         {
-            // Only InvalidOperationException is reported here. Newlines are flattened so the
-            // status stays on one line.
+            // A refused document and a failed write are both reported here. Newlines are
+            // flattened so the status stays on one line.
             SetStatus("Configuration not saved: " + ex.Message.Replace(Environment.NewLine, " "));
         }
     }
@@ -271,8 +271,17 @@ public partial class MainWindow : Window
         }
 
         // The file is read before anything is cleared, so if Load throws, the current settings
-        // stay as they were.
-        var loaded = xmlStore.Load(file.Path.LocalPath);
+        // stay as they were and the error is reported.
+        ConfigDocument loaded;
+        try
+        {
+            loaded = xmlStore.Load(file.Path.LocalPath);
+        }
+        catch (Exception ex)
+        {
+            SetStatus("Configuration not loaded: " + ex.Message.Replace(Environment.NewLine, " "));
+            return;
+        }
         // The lists are emptied and refilled rather than replaced, so anything holding this
         // document or its lists still sees the loaded data.
         document.PosRows.Clear();

@@ -51,6 +51,7 @@ public static class UiText
             ("Reader ", "Lector ", "Lecteur "),
             ("Price Sign Channel ", "Canal de letrero de precios ", "Canal de panneau de prix "),
             ("Configuration not saved: ", "No se guardó la configuración: ", "Configuration non enregistrée : "),
+            ("Configuration not loaded: ", "No se cargó la configuración: ", "Configuration non chargée : "),
             ("Selected Lantronix device ", "Dispositivo Lantronix seleccionado ", "Appareil Lantronix sélectionné "),
             ("No Lantronix devices responded.", "Ningún dispositivo Lantronix respondió.", "Aucun appareil Lantronix n’a répondu."),
             ("Discovered ", "Encontrados ", "Appareils trouvés : "),

@@ -1,3 +1,6 @@
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
 using FD2Configuration.Core;
 using FD2Configuration.Models;
 using FD2Configuration.Persistence;
@@ -57,6 +60,27 @@ public sealed class ConfigStoreTests : IDisposable
 
         Assert.StartsWith("Price sign channel 1: NUMERITEX is a legacy/unverified driver", error.Message);
         Assert.False(File.Exists(path));
+    }
+
+    [AvaloniaFact]
+    public void Window_reports_a_file_it_cannot_load_or_save_and_keeps_its_settings()
+    {
+        var window = EditorWindow.Open();
+        window.Click("AddPosButton");
+        PickedFile.Path = Path.Combine(folder, "config.xml");
+        File.WriteAllText(PickedFile.Path, "<Config><POS>");
+
+        window.Click("LoadButton");
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.StartsWith("Configuration not loaded: ", window.Status());
+        Assert.Equal(2, window.Find<StackPanel>("PosRowsPanel").Children.Count);
+
+        PickedFile.Path = Path.Combine(folder, "missing", "config.xml");
+        window.Click("SaveButton");
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.StartsWith("Configuration not saved: ", window.Status());
     }
 
     [Fact]
