@@ -69,22 +69,22 @@ namespace FD2Configuration {
                     if (!string.IsNullOrEmpty(protocol) && modelMap.ContainsKey(protocol)) {
                         var models = modelMap[protocol];
                         bool isGilbarco = protocol == "GILBARCO";
-                        // Visibility belongs to the whole column, so the protocol of the last row
-                        // added decides which option columns show for every row.
-                        FuelingPositionsGridView.Columns["DIGITMODE"].Visible = isGilbarco;
-                        FuelingPositionsGridView.Columns["SFC"].Visible = isGilbarco;
-                        FuelingPositionsGridView.Columns["PPUX10"].Visible = isGilbarco;
-                        FuelingPositionsGridView.Columns["HOSETEST"].Visible = isGilbarco;
+                        // Visibility belongs to the whole column, so a column shows once any row's
+                        // protocol needs it.
+                        FuelingPositionsGridView.Columns["DIGITMODE"].Visible |= isGilbarco;
+                        FuelingPositionsGridView.Columns["SFC"].Visible |= isGilbarco;
+                        FuelingPositionsGridView.Columns["PPUX10"].Visible |= isGilbarco;
+                        FuelingPositionsGridView.Columns["HOSETEST"].Visible |= isGilbarco;
                         bool isWAYNE = protocol == "WAYNE";
-                        FuelingPositionsGridView.Columns["DIGITDOLLAR7"].Visible = isWAYNE;
-                        FuelingPositionsGridView.Columns["SINGLEHOSE"].Visible = isWAYNE;
-                        FuelingPositionsGridView.Columns["BCD"].Visible = isWAYNE;
-                        FuelingPositionsGridView.Columns["MOP"].Visible = isWAYNE;
-                        FuelingPositionsGridView.Columns["WVDECIMALS"].Visible = isWAYNE;
-                        FuelingPositionsGridView.Columns["MODEL"].Visible = models.Count > 0;
+                        FuelingPositionsGridView.Columns["DIGITDOLLAR7"].Visible |= isWAYNE;
+                        FuelingPositionsGridView.Columns["SINGLEHOSE"].Visible |= isWAYNE;
+                        FuelingPositionsGridView.Columns["BCD"].Visible |= isWAYNE;
+                        FuelingPositionsGridView.Columns["MOP"].Visible |= isWAYNE;
+                        FuelingPositionsGridView.Columns["WVDECIMALS"].Visible |= isWAYNE;
+                        FuelingPositionsGridView.Columns["MODEL"].Visible |= models.Count > 0;
                         // The display count is always copied into the row but shown only for the
                         // Bennett protocols.
-                        FuelingPositionsGridView.Columns["NUMOFDISPLAYS"].Visible = protocol == "BENNETT" || protocol == "BENNETT485";
+                        FuelingPositionsGridView.Columns["NUMOFDISPLAYS"].Visible |= protocol == "BENNETT" || protocol == "BENNETT485";
                         // Values are matched to columns by position, so this order must follow the
                         // AddRange order. Options that don't apply to the protocol are stored as
                         // false or null rather than the table value.

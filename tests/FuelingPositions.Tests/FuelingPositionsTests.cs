@@ -34,6 +34,20 @@ namespace FD2Configuration.Tests
             }
         }
 
+        [Fact]
+        public void Option_columns_show_for_every_protocol_in_the_table()
+        {
+            var table = Table(new[] { "GILBARCO", "" }, new[] { "WAYNE", "" });
+
+            using (var form = new FuelingPositions(table, 1))
+            {
+                var columns = form.Controls.OfType<DataGridView>().Single().Columns;
+                Assert.True(columns["SFC"].Visible);
+                Assert.True(columns["BCD"].Visible);
+                Assert.False(columns["MODEL"].Visible);
+            }
+        }
+
         private static DataGridViewRow[] Rows(Form form) =>
             form.Controls.OfType<DataGridView>().Single().Rows.Cast<DataGridViewRow>().ToArray();
 
