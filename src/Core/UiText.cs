@@ -28,12 +28,13 @@ public static class UiText
         {
             return text;
         }
-        // A whole-phrase entry takes precedence over the prefix and part rules. TryGetValue
-        // returning true means the value is set, which is why the null-forgiving operator is used
-        // here.
-        return dictionary.TryGetValue(text, out string? translated)
-            ? translated!
-            : TranslatePrefix(text, language);
+        // A whole-phrase entry takes precedence over the prefix and part rules. An entry in the
+        // same letter case wins, so "No" and "NO" keep their own translations; failing that, case
+        // is ignored.
+        var translated = dictionary.TryGetValue(text, out string? exact)
+            ? exact
+            : dictionary.FirstOrDefault(entry => entry.Key.Equals(text, StringComparison.OrdinalIgnoreCase)).Value;
+        return translated ?? TranslatePrefix(text, language);
     }
 
     /// <summary>
@@ -121,11 +122,11 @@ public static class UiText
     }
 
     /// <summary>
-    /// Keys are matched ordinally without case, so the lookup key must equal the whole English
-    /// phrase apart from letter case. Text with a number or a detail appended misses this table and
-    /// goes to TranslatePrefix.
+    /// Keys are matched ordinally, and without case when no key has the text's own case, so the
+    /// lookup key must equal the whole English phrase apart from letter case. Text with a number or
+    /// a detail appended misses this table and goes to TranslatePrefix.
     /// </summary>
-    private static readonly Dictionary<string, string> Spanish = new(StringComparer.OrdinalIgnoreCase)
+    private static readonly Dictionary<string, string> Spanish = new(StringComparer.Ordinal)
     {
         ["FD2 Configuration"] = "Configuración de FD2", ["Language:"] = "Idioma:", ["Save"] = "Guardar", ["Load"] = "Cargar", ["Help"] = "Ayuda",
         ["Dispensers"] = "Surtidores", ["Readers"] = "Lectores", ["Price Signs"] = "Letreros de precios", ["Carwash"] = "Lavado", ["Lantronix"] = "Lantronix",
@@ -162,11 +163,11 @@ public static class UiText
     };
 
     /// <summary>
-    /// French uses the same whole-phrase keys and case-insensitive matching as the Spanish table.
+    /// French uses the same whole-phrase keys and matching as the Spanish table.
     /// An English phrase missing here falls back to the prefix and part rules, and if none of them
     /// match it is shown in English.
     /// </summary>
-    private static readonly Dictionary<string, string> French = new(StringComparer.OrdinalIgnoreCase)
+    private static readonly Dictionary<string, string> French = new(StringComparer.Ordinal)
     {
         ["FD2 Configuration"] = "Configuration FD2", ["Language:"] = "Langue :", ["Save"] = "Enregistrer", ["Load"] = "Charger", ["Help"] = "Aide",
         ["Dispensers"] = "Distributeurs", ["Readers"] = "Lecteurs", ["Price Signs"] = "Panneaux de prix", ["Carwash"] = "Lavage", ["Add POS Row"] = "Ajouter une ligne POS",
