@@ -1,8 +1,0 @@
-using Avalonia.Controls;
-
-namespace FD2Configuration
-{
-    public partial class MainWindow : Window
-    {
-    }
-}
