@@ -319,7 +319,7 @@ public partial class MainWindow : Window
 
         // Unlike the ATG and price-sign Ethernet defaults, this always overwrites Port, even one
         // the user entered.
-        values["Port"] = "9200";
+        values["Port"] = Defaults.PosPort;
     }
 
     private IEnumerable<OptionItem> PriceSignProtocolOptions()
@@ -362,7 +362,7 @@ public partial class MainWindow : Window
         var currentPort = Get(values, "Port", string.Empty);
         // An empty port, or a COM name left over from serial mode, becomes 10004. A numeric port
         // already set is kept.
-        if (string.IsNullOrWhiteSpace(currentPort) || currentPort.StartsWith("COM", StringComparison.OrdinalIgnoreCase)) values["Port"] = "10004";
+        if (string.IsNullOrWhiteSpace(currentPort) || currentPort.StartsWith("COM", StringComparison.OrdinalIgnoreCase)) values["Port"] = Defaults.AtgPort;
     }
 
     private void ApplyPriceSignProtocolDefaults(IDictionary<string, string> values, string protocol)
@@ -413,7 +413,7 @@ public partial class MainWindow : Window
 
         if (string.IsNullOrWhiteSpace(Get(values, "IPAddress", string.Empty))) values["IPAddress"] = "127.0.0.1";
         var currentPort = Get(values, "Port", string.Empty);
-        if (string.IsNullOrWhiteSpace(currentPort) || currentPort.StartsWith("COM", StringComparison.OrdinalIgnoreCase)) values["Port"] = "11001";
+        if (string.IsNullOrWhiteSpace(currentPort) || currentPort.StartsWith("COM", StringComparison.OrdinalIgnoreCase)) values["Port"] = Defaults.PriceSignTcpPort;
     }
 
     /// <summary>

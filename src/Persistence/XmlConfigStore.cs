@@ -32,7 +32,7 @@ public sealed class XmlConfigStore
         {
             config.Add(new XElement("POS",
                 new XElement("CommType", V(row.Values, "CommType", "Ethernet")),
-                new XElement("Port", V(row.Values, "Port", "9200")),
+                new XElement("Port", V(row.Values, "Port", Defaults.PosPort)),
                 new XElement("Protocol", V(row.Values, "Protocol", "PCC")),
                 new XElement("VolumeDP", V(row.Values, "VolumeDP", "3")),
                 new XElement("DollarDP", V(row.Values, "DollarDP", "2")),
@@ -114,7 +114,7 @@ public sealed class XmlConfigStore
                 new XElement("ChannelID", reader.ChannelId.ToString()),
                 new XElement("Protocol", protocol),
                 new XElement("CommType", V(reader.Values, "CommType", "Ethernet")),
-                new XElement("Port", V(reader.Values, "Port", "9700")));
+                new XElement("Port", V(reader.Values, "Port", Defaults.ReaderPort)));
 
             if (ProtocolRegistry.TryGetReader(protocol, out var protocolDefinition))
             {
@@ -164,7 +164,7 @@ public sealed class XmlConfigStore
             {
                 element.Add(
                     new XElement("IPAddress", V(atg.Values, "IPAddress", "192.168.0.210")),
-                    new XElement("Port", V(atg.Values, "Port", "10004")));
+                    new XElement("Port", V(atg.Values, "Port", Defaults.AtgPort)));
             }
 
             // TANKS is left out when there are no tanks. Load treats a missing TANKS element as an
@@ -204,7 +204,7 @@ public sealed class XmlConfigStore
             {
                 element.Add(
                     new XElement("IPAddress", V(sign.Values, "IPAddress", "127.0.0.1")),
-                    new XElement("Port", V(sign.Values, "Port", "11001")));
+                    new XElement("Port", V(sign.Values, "Port", Defaults.PriceSignTcpPort)));
             }
 
             element.Add(new XElement("PPUDP", V(sign.Values, "PPUDP", "3")));
@@ -226,7 +226,7 @@ public sealed class XmlConfigStore
         {
             var row = new ConfigRow();
             row.Values["CommType"] = pos.Element("CommType")?.Value ?? "Ethernet";
-            row.Values["Port"] = pos.Element("Port")?.Value ?? "9200";
+            row.Values["Port"] = pos.Element("Port")?.Value ?? Defaults.PosPort;
             row.Values["Protocol"] = pos.Element("Protocol")?.Value ?? "PCC";
             row.Values["VolumeDP"] = pos.Element("VolumeDP")?.Value ?? "3";
             row.Values["DollarDP"] = pos.Element("DollarDP")?.Value ?? "2";
@@ -334,7 +334,7 @@ public sealed class XmlConfigStore
             var channelRow = CreateReaderChannel(ParseInt(reader.Element("ChannelID")?.Value, 1), protocol);
             channelRow.Values["Protocol"] = protocol;
             channelRow.Values["CommType"] = reader.Element("CommType")?.Value ?? "Ethernet";
-            channelRow.Values["Port"] = reader.Element("Port")?.Value ?? "9700";
+            channelRow.Values["Port"] = reader.Element("Port")?.Value ?? Defaults.ReaderPort;
 
             if (ProtocolRegistry.TryGetReader(protocol, out var channelProtocol))
             {
@@ -394,7 +394,7 @@ public sealed class XmlConfigStore
             row.Values["CommType"] = comm;
             // The Port fallback depends on CommType: COM1 for serial, otherwise 10004.
             row.Values["Port"] = atg.Element("Port")?.Value
-                ?? (comm.Equals("Serial", StringComparison.OrdinalIgnoreCase) ? "COM1" : "10004");
+                ?? (comm.Equals("Serial", StringComparison.OrdinalIgnoreCase) ? "COM1" : Defaults.AtgPort);
 
             if (comm.Equals("Serial", StringComparison.OrdinalIgnoreCase))
             {
@@ -438,7 +438,7 @@ public sealed class XmlConfigStore
             row.Values["Protocol"] = protocol;
             row.Values["CommType"] = comm;
             row.Values["Port"] = sign.Element("Port")?.Value
-                ?? (comm.Equals("Serial", StringComparison.OrdinalIgnoreCase) ? "COM1" : "11001");
+                ?? (comm.Equals("Serial", StringComparison.OrdinalIgnoreCase) ? "COM1" : Defaults.PriceSignTcpPort);
             row.Values["PPUDP"] = sign.Element("PPUDP")?.Value ?? "3";
 
             // A missing serial setting falls back to the fixed value here, replacing the
@@ -469,7 +469,7 @@ public sealed class XmlConfigStore
             Values =
             {
                 ["CommType"] = "Ethernet",
-                ["Port"] = "9200",
+                ["Port"] = Defaults.PosPort,
                 ["Protocol"] = "PCC",
                 ["VolumeDP"] = "3",
                 ["DollarDP"] = "2",
@@ -545,7 +545,7 @@ public sealed class XmlConfigStore
         var row = new ReaderChannelConfig { ChannelId = id };
         row.Values["Protocol"] = protocol;
         row.Values["CommType"] = "Ethernet";
-        row.Values["Port"] = "9700";
+        row.Values["Port"] = Defaults.ReaderPort;
         if (ProtocolRegistry.TryGetReader(protocol, out var protocolDefinition))
         {
             protocolDefinition.ApplyChannelDefaults(row.Values);
@@ -564,7 +564,7 @@ public sealed class XmlConfigStore
         row.Values["Protocol"] = protocol;
         row.Values["CommType"] = "Ethernet";
         row.Values["IPAddress"] = "192.168.0.210";
-        row.Values["Port"] = "10004";
+        row.Values["Port"] = Defaults.AtgPort;
         if (ProtocolRegistry.TryGetAtg(protocol, out var protocolDefinition))
         {
             protocolDefinition.ApplyDefaults(row.Values);
@@ -596,7 +596,7 @@ public sealed class XmlConfigStore
         // COM1.
         var isGeneric = protocol.Equals("GENERIC", StringComparison.OrdinalIgnoreCase);
         row.Values["CommType"] = isGeneric ? "Ethernet" : "Serial";
-        row.Values["Port"] = isGeneric ? "11001" : "COM1";
+        row.Values["Port"] = isGeneric ? Defaults.PriceSignTcpPort : "COM1";
         // Baud is 19200 for BEVER; 1200 for PWM, SKYLINE and PASSPORTCOMPATIBLE; and 9600 for all
         // others. For example, PWM gives COM1, 1200, Even, 7 data bits, 1 stop bit.
         row.Values["Baud"] = protocol.Equals("BEVER", StringComparison.OrdinalIgnoreCase)

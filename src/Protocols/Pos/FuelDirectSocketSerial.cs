@@ -19,7 +19,7 @@ public sealed class FuelDirectSocketSerial : IPosProtocol
 
         if (string.IsNullOrWhiteSpace(values.GetOrEmpty("Port")))
         {
-            values["Port"] = "9200";
+            values["Port"] = Defaults.PosPort;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace FD2Configuration.Protocols.Pos
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("PPUDP")))
                 values["PPUDP"] = "3";
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("Port")))
-                values["Port"] = "9200";
+                values["Port"] = Defaults.PosPort;
         }
     }
 }

@@ -32,7 +32,7 @@ public sealed class Pcc : IPosProtocol
 
         if (string.IsNullOrWhiteSpace(values.GetOrEmpty("Port")))
         {
-            values["Port"] = "9200";
+            values["Port"] = Defaults.PosPort;
         }
     }
 }

@@ -36,7 +36,7 @@ namespace FD2Configuration.Protocols.Reader
         {
             yield return new FieldDefinition("MODEL", "Model", FieldKind.Combo,
                 ["WAYNE", "BENNETT", "INVENCO"], "WAYNE", 110);
-            yield return new FieldDefinition("Port", "Port", FieldKind.Text, "9700", 120);
+            yield return new FieldDefinition("Port", "Port", FieldKind.Text, Defaults.ReaderPort, 120);
             yield return new FieldDefinition("QUICKCHIP", "QUICKCHIP", FieldKind.Combo,
                 ["YES", "NO"], "YES", 130);
         }
@@ -54,13 +54,13 @@ namespace FD2Configuration.Protocols.Reader
         }
 
         /// <summary>
-        /// Reader defaults are written by hand rather than read from ReaderFields, so Port "9700"
-        /// and QUICKCHIP "YES" must match the definitions there. MODEL is not filled here.
+        /// Reader defaults are written by hand rather than read from ReaderFields, so QUICKCHIP "YES"
+        /// must match the definition there. MODEL is not filled here.
         /// </summary>
         public void ApplyDefaults(System.Collections.Generic.IDictionary<string, string> values)
         {
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("Port")))
-                values["Port"] = "9700";
+                values["Port"] = Defaults.ReaderPort;
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("QUICKCHIP")))
                 values["QUICKCHIP"] = "YES";
         }
