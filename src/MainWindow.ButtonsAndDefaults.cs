@@ -304,7 +304,7 @@ public partial class MainWindow : Window
         // serial mode, is replaced by the protocol's default address.
         if (string.IsNullOrWhiteSpace(currentHost) || currentHost.StartsWith("COM", StringComparison.OrdinalIgnoreCase))
         {
-            values["IPAddress"] = FD2Configuration.Core.Defaults.IpForDispenserProtocol(protocol);
+            values["IPAddress"] = Defaults.IpForDispenserProtocol(protocol);
         }
     }
 

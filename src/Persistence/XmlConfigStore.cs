@@ -128,9 +128,9 @@ public sealed class XmlConfigStore
             foreach (var readerRow in reader.Readers)
             {
                 var readerXml = new XElement("Reader", new XAttribute("No", V(readerRow.Values, "ReaderNo", "1")));
-                if (ProtocolRegistry.TryGetReader(protocol, out var protocolDefinition2))
+                if (ProtocolRegistry.TryGetReader(protocol, out var readerProtocol))
                 {
-                    foreach (var field in protocolDefinition2.ReaderFields().OrderBy(f => f.Order))
+                    foreach (var field in readerProtocol.ReaderFields().OrderBy(f => f.Order))
                     {
                         AddIfPresent(readerXml, readerRow.Values, field);
                     }
