@@ -47,7 +47,7 @@ namespace FD2Configuration.Protocols.Dispenser
         /// The NUMOFDISPLAYS "1" and MODEL "1B" defaults repeat the field definitions above and
         /// must be kept in step with them by hand.
         /// </summary>
-        public void ApplyChannelDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyChannelDefaults(IDictionary<string, string> values)
         {
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("VolumeDP")))
                 values["VolumeDP"] = "3";
@@ -65,7 +65,7 @@ namespace FD2Configuration.Protocols.Dispenser
         /// Unlike the channel defaults, position defaults fill only NUMOFDISPLAYS and MODEL, not
         /// the decimal places.
         /// </summary>
-        public void ApplyPositionDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyPositionDefaults(IDictionary<string, string> values)
         {
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("NUMOFDISPLAYS")))
                 values["NUMOFDISPLAYS"] = "1";

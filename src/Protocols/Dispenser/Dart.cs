@@ -25,7 +25,7 @@ namespace FD2Configuration.Protocols.Dispenser
             yield break;
         }
 
-        public void ApplyChannelDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyChannelDefaults(IDictionary<string, string> values)
         {
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("VolumeDP")))
                 values["VolumeDP"] = "3";
@@ -39,7 +39,7 @@ namespace FD2Configuration.Protocols.Dispenser
         /// Position values get the same decimal-place defaults as the channel: VolumeDP 3, DollarDP
         /// 2, PPUDP 3.
         /// </summary>
-        public void ApplyPositionDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyPositionDefaults(IDictionary<string, string> values)
             => ApplyChannelDefaults(values);
     }
 }

@@ -35,7 +35,7 @@ namespace FD2Configuration.Protocols.Dispenser
         /// Only the decimal places are filled here. NUMOFDISPLAYS and DIGITPRESET are left as they
         /// are even when empty, despite their field defaults.
         /// </summary>
-        public void ApplyChannelDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyChannelDefaults(IDictionary<string, string> values)
         {
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("VolumeDP")))
                 values["VolumeDP"] = "3";
@@ -48,7 +48,7 @@ namespace FD2Configuration.Protocols.Dispenser
         /// <summary>
         /// Position values get exactly the channel defaults.
         /// </summary>
-        public void ApplyPositionDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyPositionDefaults(IDictionary<string, string> values)
             => ApplyChannelDefaults(values);
     }
 }

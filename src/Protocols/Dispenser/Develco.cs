@@ -28,7 +28,7 @@ namespace FD2Configuration.Protocols.Dispenser
         /// <summary>
         /// Each value is set only when missing or whitespace, so existing entries survive.
         /// </summary>
-        public void ApplyChannelDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyChannelDefaults(IDictionary<string, string> values)
         {
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("VolumeDP")))
                 values["VolumeDP"] = "3";
@@ -41,7 +41,7 @@ namespace FD2Configuration.Protocols.Dispenser
         /// <summary>
         /// Position values reuse the channel defaults unchanged.
         /// </summary>
-        public void ApplyPositionDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyPositionDefaults(IDictionary<string, string> values)
             => ApplyChannelDefaults(values);
     }
 }

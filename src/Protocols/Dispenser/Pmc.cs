@@ -32,7 +32,7 @@ namespace FD2Configuration.Protocols.Dispenser
         /// PRESETTYPE is not filled here, so an empty one stays empty. Only the decimal places are
         /// defaulted.
         /// </summary>
-        public void ApplyChannelDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyChannelDefaults(IDictionary<string, string> values)
         {
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("VolumeDP")))
                 values["VolumeDP"] = "3";
@@ -45,7 +45,7 @@ namespace FD2Configuration.Protocols.Dispenser
         /// <summary>
         /// Position values reuse the channel defaults unchanged.
         /// </summary>
-        public void ApplyPositionDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyPositionDefaults(IDictionary<string, string> values)
             => ApplyChannelDefaults(values);
     }
 }

@@ -37,7 +37,7 @@ namespace FD2Configuration.Protocols.Dispenser
         /// <summary>
         /// MODEL "AUTO" repeats the field default and must be changed together with it.
         /// </summary>
-        public void ApplyChannelDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyChannelDefaults(IDictionary<string, string> values)
         {
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("VolumeDP")))
                 values["VolumeDP"] = "3";
@@ -52,7 +52,7 @@ namespace FD2Configuration.Protocols.Dispenser
         /// <summary>
         /// Position values therefore also get MODEL "AUTO" along with the decimal places.
         /// </summary>
-        public void ApplyPositionDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyPositionDefaults(IDictionary<string, string> values)
             => ApplyChannelDefaults(values);
     }
 }

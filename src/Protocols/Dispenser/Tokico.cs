@@ -20,7 +20,7 @@ namespace FD2Configuration.Protocols.Dispenser
         public IEnumerable<FieldDefinition> ChannelFields() => [];
         public IEnumerable<FieldDefinition> PositionFields() => [];
 
-        public void ApplyChannelDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyChannelDefaults(IDictionary<string, string> values)
         {
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("VolumeDP")))
                 values["VolumeDP"] = "3";
@@ -34,7 +34,7 @@ namespace FD2Configuration.Protocols.Dispenser
         /// <summary>
         /// Position values reuse the channel defaults, including PPUDP "2".
         /// </summary>
-        public void ApplyPositionDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyPositionDefaults(IDictionary<string, string> values)
             => ApplyChannelDefaults(values);
     }
 

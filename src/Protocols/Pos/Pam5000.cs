@@ -16,7 +16,7 @@ namespace FD2Configuration.Protocols.Pos
         /// There is no field list here. Each of the four values is set only when missing or
         /// whitespace, so a user's entry, even "0", is never overwritten.
         /// </summary>
-        public void ApplyDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyDefaults(IDictionary<string, string> values)
         {
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("VolumeDP")))
                 values["VolumeDP"] = "3";

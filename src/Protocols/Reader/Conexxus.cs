@@ -41,7 +41,7 @@ namespace FD2Configuration.Protocols.Reader
                 ["YES", "NO"], "YES", 130);
         }
 
-        public void ApplyChannelDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyChannelDefaults(IDictionary<string, string> values)
         {
             foreach (var field in ChannelFields())
             {
@@ -57,7 +57,7 @@ namespace FD2Configuration.Protocols.Reader
         /// Reader defaults are written by hand rather than read from ReaderFields, so QUICKCHIP "YES"
         /// must match the definition there. MODEL is not filled here.
         /// </summary>
-        public void ApplyDefaults(System.Collections.Generic.IDictionary<string, string> values)
+        public void ApplyDefaults(IDictionary<string, string> values)
         {
             if (string.IsNullOrWhiteSpace(values.GetOrEmpty("Port")))
                 values["Port"] = Defaults.ReaderPort;
